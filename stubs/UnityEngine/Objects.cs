@@ -36,6 +36,11 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            return GameObject.all.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             ((target as Component)?.gameObject ?? (GameObject)target).persistent = true;
