@@ -107,7 +107,6 @@ public class RuleTests : WorldTest
         Shader flash = new Shader("HGFlash");
         LegacyResourcesAPI.assets["Materials/matHuntressFlashBright"] = new Material(flash);
         Assert.Same(flash, M.FindBestShader());
-        M.CachedGhostShader = null;
     }
 
     [Fact]
