@@ -15,8 +15,6 @@ using Object = UnityEngine.Object;
 
 namespace SandevistanMod
 {
-    #region Mod Configuration & Initialization
-
     [BepInPlugin(PluginGUID, PluginName, PluginVersion)]
     public class SandevistanPlugin : BaseUnityPlugin
     {
@@ -178,6 +176,4 @@ namespace SandevistanMod
             EnableActivationSound = Config.Bind("Visuals", "EnableActivationSound", true, "Play a sound effect when Sandevistan activates.");
         }
     }
-
-    #endregion
 }
