@@ -75,8 +75,8 @@ namespace SandevistanMod
             // Creating the manager again is harmless because EnsureManagerExists returns early
             // while the existing object is still alive.
             RoR2Application.onLoad += EnsureManagerExists;
-            // The manager's per-frame work runs through TickUpdate, called from here, rather than
-            // through an update loop of its own.
+            // The manager's per-frame work runs through TickUpdate, called from here as well as from
+            // the manager's own Update; its frame check keeps it to once a frame.
             RoR2Application.onUpdate += OnRoR2Update;
             CharacterBody.onBodyStartGlobal += OnBodyStartGlobal;
 
