@@ -8,7 +8,7 @@ using Xunit;
 using M = SandevistanMod.SandevistanGlobalManager;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job in the project's list, run as the host runs the plug-in.</summary>
+/// <summary>One test for each thing the plug-in does, run as the host runs the plug-in.</summary>
 public class JobTests : WorldTest
 {
     [Fact]
