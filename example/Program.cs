@@ -28,6 +28,6 @@ Play("running at 2.2x base speed", 3f, body.baseMoveSpeed * 2.2f);
 Play("slowing down to base speed", 2f, body.baseMoveSpeed);
 KeyCode key = SandevistanPlugin.ManualActivationKey.Value;
 Play("pressing " + key, SandevistanPlugin.ManualDuration.Value + 1f, body.baseMoveSpeed, key);
-Play("pressing F6", 1f / 60f, body.baseMoveSpeed, KeyCode.F6);
+Play("pressing F6", Host.Step, body.baseMoveSpeed, KeyCode.F6);
 foreach (GUIItem item in GUI.drawn) Console.WriteLine("   " + item);
-Play("pressing F6 again (saves " + SandevistanPlugin.Instance.Config.ConfigFilePath + ")", 1f / 60f, body.baseMoveSpeed, KeyCode.F6);
+Play("pressing F6 again (saves " + SandevistanPlugin.Instance.Config.ConfigFilePath + ")", Host.Step, body.baseMoveSpeed, KeyCode.F6);
